@@ -1,0 +1,258 @@
+using System;
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.Geodatabase;
+using System.Windows.Forms;
+using XRay_ArcMap.Serialization.Classes;
+
+namespace XRay_ArcMap.Serialization.Utilities
+{
+    public static class FieldUtilities
+    {
+        /// <summary>
+        /// Returns null for layers without ILayerFields, for layers with zero fields, and on any
+        /// error (after showing a message box). Callers must handle null.
+        /// </summary>
+        public static XRField getLayerFields(ILayer layer)
+        {
+            XRField xlayerfields = null;
+
+            try
+            {
+                if (layer is ILayerFields)
+                {
+                    ILayerFields xlayerFields = (ILayerFields)layer;
+
+                    xlayerfields = new XRField();
+                    // A failure reading FieldCount is treated as zero fields, so the method
+                    // returns null instead of throwing.
+                    try
+                    {
+                        xlayerfields.FieldCount = xlayerFields.FieldCount;
+                    }
+                    catch (Exception e)
+                    {
+                        xlayerfields.FieldCount = 0;
+                        string msg = e.Message; //do nothing
+                    }
+
+                    if (xlayerfields.FieldCount == 0) { xlayerfields = null; }
+                    else if (xlayerfields.FieldCount > 0)
+                    {
+                        xlayerfields.Classes = new XRFieldClass[xlayerFields.FieldCount];
+                        for (int i = 0; i < xlayerFields.FieldCount; i++)
+                        {
+                            XRFieldClass xFieldClass = new XRFieldClass();
+
+                            // Field info and field are both read at index i, so the alias and
+                            // visibility come from the layer, while the name and type come from
+                            // the field itself.
+                            IFieldInfo xFieldInfo = (IFieldInfo)xlayerFields.get_FieldInfo(i);
+                            IField2 xFld = (IField2)xlayerFields.get_Field(i);
+
+                            xFieldClass.Name = (string)xFld.Name;
+                            xFieldClass.AliasName = (string)xFieldInfo.Alias;
+                            xFieldClass.Type = xFld.Type.ToString();
+                            // Strips the enum prefix, so "esriFieldTypeString" becomes "String".
+                            if (xFieldClass.Type.StartsWith("esriFieldType")) { xFieldClass.Type = xFieldClass.Type.Replace("esriFieldType", ""); }
+                            xFieldClass.Visible = xFieldInfo.Visible.ToString();
+
+                            xlayerfields.Classes[i] = xFieldClass;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                xlayerfields = null;
+            }
+            return xlayerfields;
+        }
+
+        /// <summary>
+        /// Returns null when the table has no fields or when anything throws. Aliases here come
+        /// from the field itself, not from the map's field info.
+        /// </summary>
+        public static XRField getTableFields(ITable table)
+        {
+            try
+            {
+                XRField xlayerfields = new XRField();
+                xlayerfields.FieldCount = table.Fields.FieldCount;
+
+                if (table.Fields.FieldCount == 0) { xlayerfields = null; }
+                else if (table.Fields.FieldCount > 0)
+                {
+                    xlayerfields.Classes = new XRFieldClass[(int)table.Fields.FieldCount];
+
+                    //first we have to obtain the fieldinfo from the map
+                    ITableFields tFields = null;
+                    // Looks only at the first map in the document. The cast assumes that
+                    // MapUtilities.getMap returns an IMapDocument.
+                    ESRI.ArcGIS.Carto.IMap xmap = ((IMapDocument)MapUtilities.getMap()).get_Map(0);
+                    if (xmap != null)
+                    {
+                        if (xmap is IStandaloneTableCollection)
+                        {
+                            IStandaloneTableCollection tColl = (IStandaloneTableCollection)xmap;
+
+                            for (int i = 0; i < tColl.StandaloneTableCount; i++)
+                            {
+                                IStandaloneTable xTable = tColl.get_StandaloneTable(i);
+                                IDataset xDataset = (IDataset)table;
+                                // A standalone table is matched to this table by display name.
+                                // When two tables share a name, the first one found is used.
+                                if (xTable is ITableFields && xTable.Name == xDataset.BrowseName)
+                                {
+                                    tFields = (ITableFields)xTable;
+                                    break;
+                                }
+                            }
+                        }
+                    }
+
+
+                    for (int i = 0; i < table.Fields.FieldCount; i++)
+                    {
+                        XRFieldClass xFieldClass = new XRFieldClass();
+                        IField2 xfield = (IField2)table.Fields.get_Field(i);
+
+                        xFieldClass.Name = (string)xfield.Name;
+                        xFieldClass.AliasName = (string)xfield.AliasName;
+                        xFieldClass.Type = xfield.Type.ToString();
+                        if (xFieldClass.Type.StartsWith("esriFieldType")) { xFieldClass.Type = xFieldClass.Type.Replace("esriFieldType", ""); }
+
+                        // When no matching standalone table is found, Visible stays "" for every
+                        // field.
+                        if (tFields != null)
+                        {
+                            // This relies on the standalone table's field order being the same as
+                            // table.Fields, because both use index i.
+                            IFieldInfo xFieldInfo = (IFieldInfo)tFields.get_FieldInfo(i);
+                            xFieldClass.Visible = xFieldInfo.Visible.ToString();
+                        }
+                        xlayerfields.Classes[i] = xFieldClass;
+                    }
+                }
+                return xlayerfields;
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message);
+                return null;
+            }
+        }
+
+
+        /// <summary>
+        /// Copies each field's alias from the feature class back onto the layer's field info.
+        /// Returns the number of aliases changed. Layers that are not feature layers are left
+        /// unchanged and return 0.
+        /// </summary>
+        public static int resetLayerFieldAliases(ILayer layer)
+        {
+            int changeCount = 0;
+            try
+            {
+                ITableFields tbflds = null;
+                IFields2 xfields2 = null;
+                if (layer is IFeatureLayer2)
+                {
+                    IFeatureLayer2 xfl = (IFeatureLayer2)layer;
+                    xfields2 = (IFields2)xfl.FeatureClass.Fields;
+                }
+                if (layer is ILayerFields)
+                {
+                    tbflds = (ITableFields)layer;
+                }
+
+                if (tbflds != null && xfields2 != null)
+                {
+                    int numFlds;
+                    try { numFlds = tbflds.FieldCount; }
+                    catch (Exception e)
+                    {
+                        string msg = e.Message; //do nothing
+                        numFlds = 0;
+                    }
+
+                    if (numFlds == 0) { numFlds = 0; }
+                    else if (numFlds > 0)
+                    {
+                        for (int j = 0; j < numFlds; j++)
+                        {
+                            IFieldInfo3 oFlds3 = (IFieldInfo3)tbflds.get_FieldInfo(j);
+                            // FindField returns -1 when the name is absent, for example a joined
+                            // field. get_Field(-1) then throws, the catch shows a message, and the
+                            // loop stops with a partial count.
+                            int i = xfields2.FindField(tbflds.get_Field(j).Name);
+                            IField2 xfld = (IField2)xfields2.get_Field(i);
+                            if (oFlds3.Alias != xfld.AliasName)
+                            {
+                                oFlds3.Alias = xfld.AliasName;
+                                changeCount++;
+                            }
+                        }
+                        // The value is read only for its side effect. Keep the read.
+                        bool isValid = layer.Valid;  //needed to refresh the TOC - maybe.
+                    }
+                }
+            }
+            catch (Exception Ex)
+            {
+                MessageBox.Show(Ex.Message);
+            }
+            return changeCount;
+        }
+
+        /// <summary>
+        /// Resets each field's info alias to the alias stored on the field, and returns how many
+        /// were changed.
+        /// </summary>
+        public static int resetTableFieldAliases(IStandaloneTable table)
+        {
+            int changeCount = 0;
+            ITableFields tblFlds = null;
+            try
+            {
+                // The is-check already fails for null, so the later null test never changes the
+                // outcome.
+                if (table is ITableFields && table != null)
+                {
+                    int numFlds;
+                    try
+                    {
+                        tblFlds = (ITableFields)table;
+                        numFlds = tblFlds.FieldCount;
+                    }
+                    catch (Exception e)
+                    {
+                        string msg = e.Message; //do nothing
+                        numFlds = 0;
+                    }
+
+                    if (numFlds == 0) { numFlds = 0; }
+                    else if (numFlds > 0)
+                    {
+                        for (int j = 0; j < numFlds; j++)
+                        {
+                            IField2 xfld = (IField2)tblFlds.get_Field(j);
+                            IFieldInfo3 oFlds3 = (IFieldInfo3)tblFlds.get_FieldInfo(j);
+                            if (oFlds3.Alias != xfld.AliasName)
+                            {
+                                oFlds3.Alias = xfld.AliasName;
+                                changeCount++;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception Ex)
+            {
+                MessageBox.Show(Ex.Message);
+            }
+            return changeCount;
+        }
+
+    }
+}
