@@ -1,5 +1,8 @@
 using System;
 using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Desktop.AddIns;
+using ESRI.ArcGIS.Framework;
 
 namespace XRay_ArcMap
 {
@@ -68,4 +71,45 @@ namespace XRay_ArcMap
         }
     }
 
+    /// <summary>
+    /// The application that loaded the add-in, and its map document.
+    /// </summary>
+    internal static class ArcMap
+    {
+        private static IApplication s_app;
+
+        internal static IApplication Application
+        {
+            get { return s_app; }
+            set { s_app = value; }
+        }
+
+        internal static IMxDocument Document
+        {
+            get { return s_app == null ? null : (IMxDocument)s_app.Document; }
+        }
+    }
+
+    namespace Internal
+    {
+        /// <summary>
+        /// Created by the host when it loads the add-in. The hook it is handed is the application.
+        /// </summary>
+        public sealed class AddInStartupObject : AddInEntryPoint
+        {
+            private static AddInStartupObject s_this;
+
+            protected override bool Initialize(object hook)
+            {
+                s_this = this;
+                ArcMap.Application = hook as IApplication;
+                return ArcMap.Application != null;
+            }
+
+            internal static AddInStartupObject GetThis()
+            {
+                return s_this;
+            }
+        }
+    }
 }

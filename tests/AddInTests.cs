@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Xunit;
+
+namespace XRay_ArcMap.Tests
+{
+    /// <summary>
+    /// Each test runs the ArcMap stand-in's host on a copy of the sample maps, as a user does, and
+    /// reads what the add-in wrote.
+    /// </summary>
+    public class AddInTests
+    {
+        private static readonly string Stubs = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs");
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "xray-" + Guid.NewGuid().ToString("N"));
+
+        public AddInTests() { Directory.CreateDirectory(folder); }
+
+        private string CopySample(string name)
+        {
+            string path = Path.Combine(folder, name);
+            File.Copy(Path.Combine(Stubs, name), path);
+            return path;
+        }
+
+        /// <summary>Runs the host, closing every message box that the add-in shows meanwhile.</summary>
+        private static int Run(params string[] args)
+        {
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToArray()) { form.Close(); } };
+                timer.Start();
+                return ArcMapHost.Program.Main(args);
+            }
+        }
+
+        [Fact]
+        public void ReportButtonSerializesTheMapNextToIt()
+        {
+            string map = CopySample("Sample.mxd");
+            Assert.Equal(0, Run(map, "Esri_XRay_ArcMap_XRayFull"));
+
+            XElement root = XDocument.Load(Path.ChangeExtension(map, ".xml")).Root;
+            Assert.Equal("Sample", (string)root.Attribute("mapname"));
+            XElement[] layers = root.Element("Layers").Elements("Layer").ToArray();
+            Assert.Equal(new[] { "Parcels", "Roads", "owners" }, layers.Select(l => (string)l.Attribute("layername")));
+            Assert.Equal(new[] { "Feature Layer", "Feature Layer", "Table" }, layers.Select(l => (string)l.Attribute("layertype")));
+            XElement parcels = layers[0];
+            Assert.Equal("Polygon", (string)parcels.Attribute("representation"));
+            Assert.Equal("parcels", (string)parcels.Attribute("sourcename"));
+            Assert.Equal(@"C:\Data\City.gdb", (string)parcels.Attribute("sourcepath"));
+            Assert.Equal("Tax parcels", (string)parcels.Attribute("description"));
+            Assert.Equal("County GIS", (string)parcels.Attribute("credits"));
+            Assert.Equal("True", (string)parcels.Attribute("labels"));
+            Assert.Equal("[OWNER]", (string)parcels.Descendants("LabelClass").Single().Attribute("expression"));
+            Assert.Equal("False", (string)layers[1].Attribute("labels"));
+            // A layer's field shows the map's alias; a table's field shows the data's.
+            XElement owner = parcels.Descendants("Field").Single(f => (string)f.Attribute("name") == "OWNER");
+            Assert.Equal("Owner", (string)owner.Attribute("aliasnname"));
+            Assert.Equal("String", (string)owner.Attribute("type"));
+            Assert.Equal("Owner addresses", (string)layers[2].Attribute("description"));
+            Assert.Equal(new[] { "True", "True" }, layers[2].Descendants("Field").Select(f => (string)f.Attribute("visible")));
+        }
+
+        [Fact]
+        public void ReportButtonOnAnUnsavedMapWritesNothing()
+        {
+            string map = CopySample("Sample.mxd");
+            string xml = Path.ChangeExtension(map, ".xml");
+            Run(map, "Esri_XRay_ArcMap_XRayFull");
+            File.Delete(xml);
+
+            // No map given: the document is unsaved, and the earlier one must not be written again.
+            Run("Esri_XRay_ArcMap_XRayFull");
+            Assert.False(File.Exists(xml));
+        }
+    }
+}
