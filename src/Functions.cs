@@ -142,6 +142,31 @@ namespace XRay_ArcMap
         }
     }
 
+    public class XRayHtml : Button
+    {
+        public XRayHtml()
+        {
+        }
+
+        protected override void OnClick()
+        {
+            MapUtilities.InitializeVars();
+            bool rslt = MapUtilities.SerializeMap(null);
+
+            if (rslt == true)
+            {
+                string xsltName = "ArcMapHtmlWriter.xsl";
+                FileInfo fi = new FileInfo(MapUtilities.getXmlPath());
+                string htmlName = fi.FullName.Replace(".xml", "LayerProperties.htm");
+                xslt.openHtmlDocument(fi.FullName, xsltName, htmlName);
+            }
+        }
+
+        protected override void OnUpdate()
+        {
+        }
+    }
+
     public class XRaySourceList : Button
     {
         public XRaySourceList()

@@ -64,6 +64,20 @@ namespace XRay_ArcMap.Tests
             Assert.Equal(new[] { "True", "True" }, layers[2].Descendants("Field").Select(f => (string)f.Attribute("visible")));
         }
 
+        [Theory]
+        [InlineData("Esri_XRay_ArcMap_XRayHtml", "LayerProperties.htm", new[] { "Tax parcels", "OWNER" })]
+        [InlineData("Esri_XRay_ArcMap_XRaySourceList", "LayerSources.htm", new[] { @"C:\Data\City.gdb" })]
+        [InlineData("Esri_XRay_ArcMap_XRayHtml_Labels", "AnnotationProperties.htm", new[] { "[OWNER]" })]
+        [InlineData("Esri_XRay_ArcMap_XRayFull", "LayerPropertiesFull.htm", new[] { "Tax parcels", "OWNER", @"C:\Data\City.gdb", "[OWNER]" })]
+        public void ReportButtonWritesItsReportNextToTheMap(string button, string report, string[] shown)
+        {
+            string map = CopySample("Sample.mxd");
+            Assert.Equal(0, Run(map, button));
+
+            string html = File.ReadAllText(Path.Combine(folder, "Sample" + report));
+            Assert.All(shown, text => Assert.Contains("<td>" + text + "</td>", html));
+        }
+
         [Fact]
         public void ReportButtonOnAnUnsavedMapWritesNothing()
         {
