@@ -78,6 +78,66 @@ namespace XRay_ArcMap.Tests
             Assert.All(shown, text => Assert.Contains("<td>" + text + "</td>", html));
         }
 
+        /// <summary>Each layer's and table's name, credits and description, as the saved map holds them.</summary>
+        private static string[] Names(string map)
+        {
+            ESRI.ArcGIS.Carto.MapDocumentClass document = new ESRI.ArcGIS.Carto.MapDocumentClass();
+            document.Open(map);
+            ESRI.ArcGIS.Carto.Map saved = (ESRI.ArcGIS.Carto.Map)document.get_Map(0);
+            return saved.Layers.Cast<ESRI.ArcGIS.Carto.DataItem>().Concat(saved.Tables)
+                .Select(i => i.Name + "|" + i.Credits + "|" + i.LayerDescription).ToArray();
+        }
+
+        private static XElement Cell(XDocument workbook, string name)
+        {
+            return workbook.Root.Elements("Cell").Single(c => (string)c.Attribute("ref") == name);
+        }
+
+        [Fact]
+        public void EditNamesWritesARowPerLayerAndTable()
+        {
+            string map = CopySample("Sample.mxd");
+            Assert.Equal(0, Run(map, "Esri_XRay_ArcMap_XRayEditNames"));
+
+            XDocument workbook = XDocument.Load(Path.Combine(folder, "Sample_Properties.xlsx"));
+            Assert.Equal(new[] { "Parcels", "Roads", "owners" }, new[] { "A2", "A3", "A4" }.Select(c => Cell(workbook, c).Value));
+            Assert.Equal(24, workbook.Root.Elements("Cell").Count());
+            foreach (string row in new[] { "2", "3", "4" })
+            {
+                Assert.Equal(Cell(workbook, "A" + row).Value, Cell(workbook, "B" + row).Value);
+                Assert.Equal(Cell(workbook, "C" + row).Value, Cell(workbook, "D" + row).Value);
+                Assert.Equal(Cell(workbook, "E" + row).Value, Cell(workbook, "F" + row).Value);
+            }
+        }
+
+        [Fact]
+        public void ApplyNamesSetsTheEditedValuesOnTheMap()
+        {
+            string map = CopySample("Sample.mxd");
+            string[] before = Names(map);
+            Run(map, "Esri_XRay_ArcMap_XRayEditNames");
+            string excel = Path.Combine(folder, "Sample_Properties.xlsx");
+            XDocument workbook = XDocument.Load(excel);
+            Cell(workbook, "B3").Value = "Streets";
+            Cell(workbook, "F4").Value = "Mailing addresses";
+            workbook.Save(excel);
+
+            Assert.Equal(0, Run(map, "Esri_XRay_ArcMap_XRayApplyNames", "Save"));
+            Assert.Equal(new[] { before[0], "Streets|City Streets|Street centerlines", "owners||Mailing addresses" }, Names(map));
+        }
+
+        [Fact]
+        public void ApplyNamesWithoutAWorkbookOrEditsLeavesTheMap()
+        {
+            string map = CopySample("Sample.mxd");
+            string[] before = Names(map);
+            Run(map, "Esri_XRay_ArcMap_XRayApplyNames", "Save");
+            Assert.Equal(before, Names(map));
+
+            Run(map, "Esri_XRay_ArcMap_XRayEditNames", "Esri_XRay_ArcMap_XRayApplyNames", "Save");
+            Assert.Equal(before, Names(map));
+        }
+
         [Fact]
         public void ReportButtonOnAnUnsavedMapWritesNothing()
         {
