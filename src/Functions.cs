@@ -35,6 +35,51 @@ namespace XRay_ArcMap
         }
     }
 
+    public class XRayDifferences : Button
+    {
+        public XRayDifferences()
+        {
+        }
+
+        protected override void OnClick()
+        {
+            MapUtilities.InitializeVars();
+            bool rslt = MapUtilities.SerializeMap(null);
+
+            if (rslt == true)
+            {
+                OpenFileDialog dialog = new OpenFileDialog();
+                dialog.Title = "Select a map document to compare with";
+                dialog.Filter = "Map documents (*.mxd)|*.mxd";
+                if (dialog.ShowDialog() == DialogResult.OK)
+                {
+                    CompareMaps(dialog.FileName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Serializes the second map and writes the differences report next to the current map,
+        /// whose XML SerializeMap has written last.
+        /// </summary>
+        public static bool CompareMaps(string mxd2Name)
+        {
+            FileInfo fi = new FileInfo(MapUtilities.getXmlPath());
+            bool rslt = MapUtilities.SerializeMap(mxd2Name);
+            if (rslt == true)
+            {
+                string htmlName = fi.FullName.Replace(".xml", "Differences.htm");
+                rslt = xslt.analyzeDifferences(Path.ChangeExtension(fi.Name, ".mxd"), fi.FullName, Path.GetFileName(mxd2Name),
+                    MapUtilities.getXmlPath(), "ArcMapDifferencesHtmlWriter.xsl", htmlName);
+            }
+            return rslt;
+        }
+
+        protected override void OnUpdate()
+        {
+        }
+    }
+
     public class XRayEditNames : Button
     {
         public static string excelName;

@@ -25,15 +25,20 @@ namespace XRay_ArcMap.Tests
             return path;
         }
 
-        /// <summary>Runs the host, closing every message box that the add-in shows meanwhile.</summary>
-        private static int Run(params string[] args)
+        /// <summary>Runs the action, closing every message box and dialog that the add-in shows meanwhile.</summary>
+        private static T Closing<T>(Func<T> action)
         {
             using (Timer timer = new Timer { Interval = 100 })
             {
                 timer.Tick += (s, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToArray()) { form.Close(); } };
                 timer.Start();
-                return ArcMapHost.Program.Main(args);
+                return action();
             }
+        }
+
+        private static int Run(params string[] args)
+        {
+            return Closing(() => ArcMapHost.Program.Main(args));
         }
 
         [Fact]
@@ -136,6 +141,21 @@ namespace XRay_ArcMap.Tests
 
             Run(map, "Esri_XRay_ArcMap_XRayEditNames", "Esri_XRay_ArcMap_XRayApplyNames", "Save");
             Assert.Equal(before, Names(map));
+        }
+
+        [Fact]
+        public void DifferencesReportNamesTheLayersThatDiffer()
+        {
+            string map = CopySample("Sample.mxd"), map2 = CopySample("Sample2.mxd");
+            // The host's run closes the dialog; picking Sample2.mxd in it calls CompareMaps.
+            Assert.Equal(0, Run(map, "Esri_XRay_ArcMap_XRayDifferences"));
+            Closing(() => XRayDifferences.CompareMaps(map2));
+
+            string html = File.ReadAllText(Path.Combine(folder, "SampleDifferences.htm"));
+            Assert.Contains("<td>Roads</td>", html);
+            Assert.Contains("<td>Streets</td>", html);
+            Assert.Contains("<td>parcels_2024</td>", html);
+            Assert.DoesNotContain("owners", html);
         }
 
         [Fact]
