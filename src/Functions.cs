@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Desktop.AddIns;
 using Button = ESRI.ArcGIS.Desktop.AddIns.Button;
 
@@ -151,6 +152,36 @@ namespace XRay_ArcMap
 
         protected override void OnUpdate()
         {
+        }
+    }
+
+    public class XRaySyncAliases : Button
+    {
+        public XRaySyncAliases()
+        {
+        }
+
+        protected override void OnClick()
+        {
+            // Resets the aliases of the live map's layers and standalone tables to their data's.
+            IMap map = ArcMap.Document.FocusMap;
+            int changeCount = 0;
+            for (int i = 0; i < map.LayerCount; i++)
+            {
+                changeCount += FieldUtilities.resetLayerFieldAliases(map.get_Layer(i));
+            }
+            IStandaloneTableCollection tables = (IStandaloneTableCollection)map;
+            for (int i = 0; i < tables.StandaloneTableCount; i++)
+            {
+                changeCount += FieldUtilities.resetTableFieldAliases(tables.get_StandaloneTable(i));
+            }
+            if (changeCount > 0) { MapUtilities.RefreshTOC(); }
+            MessageBox.Show(changeCount.ToString() + (changeCount == 1 ? " field alias" : " field aliases") + " reset");
+        }
+
+        protected override void OnUpdate()
+        {
+            Enabled = ArcMap.Application != null;
         }
     }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using ESRI.ArcGIS.Carto;
 using Xunit;
 
 namespace XRay_ArcMap.Tests
@@ -83,14 +84,19 @@ namespace XRay_ArcMap.Tests
             Assert.All(shown, text => Assert.Contains("<td>" + text + "</td>", html));
         }
 
+        /// <summary>The layers and tables of the saved map.</summary>
+        private static DataItem[] Saved(string map)
+        {
+            MapDocumentClass document = new MapDocumentClass();
+            document.Open(map);
+            Map saved = (Map)document.get_Map(0);
+            return saved.Layers.Cast<DataItem>().Concat(saved.Tables).ToArray();
+        }
+
         /// <summary>Each layer's and table's name, credits and description, as the saved map holds them.</summary>
         private static string[] Names(string map)
         {
-            ESRI.ArcGIS.Carto.MapDocumentClass document = new ESRI.ArcGIS.Carto.MapDocumentClass();
-            document.Open(map);
-            ESRI.ArcGIS.Carto.Map saved = (ESRI.ArcGIS.Carto.Map)document.get_Map(0);
-            return saved.Layers.Cast<ESRI.ArcGIS.Carto.DataItem>().Concat(saved.Tables)
-                .Select(i => i.Name + "|" + i.Credits + "|" + i.LayerDescription).ToArray();
+            return Saved(map).Select(i => i.Name + "|" + i.Credits + "|" + i.LayerDescription).ToArray();
         }
 
         private static XElement Cell(XDocument workbook, string name)
@@ -156,6 +162,17 @@ namespace XRay_ArcMap.Tests
             Assert.Contains("<td>Streets</td>", html);
             Assert.Contains("<td>parcels_2024</td>", html);
             Assert.DoesNotContain("owners", html);
+        }
+
+        [Fact]
+        public void SyncAliasesResetsTheAliasesThatDifferFromTheData()
+        {
+            string map = CopySample("Sample.mxd");
+            Assert.Equal(0, Run(map, "Esri_XRay_ArcMap_XRaySyncAliases", "Save"));
+
+            // OWNER's alias was "Owner" on the map; every other alias already matched its data.
+            Assert.Equal(new[] { "OBJECTID", "Owner Name", "Acres", "OBJECTID", "Street", "OBJECTID", "Address" },
+                Saved(map).SelectMany(i => i.Fields).Select(f => f.Alias));
         }
 
         [Fact]
