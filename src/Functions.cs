@@ -194,7 +194,7 @@ namespace XRay_ArcMap
             System.Type type = AddInStartupObject.GetThis().GetType();
             Assembly thisAssembly = Assembly.GetAssembly(type);
             // The help PDF is expected in the "xslt" folder next to the assembly.
-            xDir = thisAssembly.Location.Substring(0, thisAssembly.Location.LastIndexOf("\\")) + "\\xslt\\";
+            xDir = Path.GetDirectoryName(thisAssembly.Location) + "\\xslt\\";
         }
 
         protected override void OnClick()

@@ -176,6 +176,13 @@ namespace XRay_ArcMap.Tests
         }
 
         [Fact]
+        public void HelpButtonIsCreatedAndFindsItsPdfNextToTheAddIn()
+        {
+            Assert.Equal(0, Run(CopySample("Sample.mxd"), "Esri_XRay_ArcMap_XRayHelp"));
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(typeof(XRayHelp).Assembly.Location), "xslt", "XRay10Help.pdf")));
+        }
+
+        [Fact]
         public void ReportButtonOnAnUnsavedMapWritesNothing()
         {
             string map = CopySample("Sample.mxd");
