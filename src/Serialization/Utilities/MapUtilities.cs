@@ -17,7 +17,6 @@ namespace XRay_ArcMap.Serialization.Utilities
     {
         private static IMapDocument _mapDoc;
         private static string _mxdPath;
-        private static string _xmlPath;
 
         /// <summary>
         /// The current document's path is the last of the application's templates. Returns false,
@@ -41,12 +40,11 @@ namespace XRay_ArcMap.Serialization.Utilities
             _mapDoc = new MapDocumentClass();
             _mapDoc.Open(path);
             _mxdPath = path;
-            _xmlPath = Path.ChangeExtension(path, ".xml");
         }
 
         public static IMapDocument getMap() { return _mapDoc; }
 
-        public static string getXmlPath() { return _xmlPath; }
+        public static string getXmlPath() { return Path.ChangeExtension(_mxdPath, ".xml"); }
 
         /// <summary>
         /// Writes the XML of the document that InitializeVars opened, or, when mxdPath is given, of
@@ -75,7 +73,7 @@ namespace XRay_ArcMap.Serialization.Utilities
                     xMap.Layers[map.LayerCount + i] = TableUtilities.getTableDefinition((ITable)tables.get_StandaloneTable(i));
                 }
 
-                using (StreamWriter writer = new StreamWriter(_xmlPath))
+                using (StreamWriter writer = new StreamWriter(getXmlPath()))
                 {
                     new XmlSerializer(typeof(XRMap)).Serialize(writer, xMap);
                 }
