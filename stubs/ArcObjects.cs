@@ -132,7 +132,10 @@ namespace ESRI.ArcGIS.Geodatabase
         esriGeometryType ShapeType { get; }
     }
 
-    /// <summary>A field of the data, with the map's field info (its own alias and visibility).</summary>
+    /// <summary>
+    /// A field of the data, with the map's field info (its own alias and visibility). A joined field
+    /// comes from another table: the layer shows it, but its own data's fields don't hold it.
+    /// </summary>
     public class Field : IField2, IFieldInfo3
     {
         public Field() { Visible = true; }
@@ -142,6 +145,7 @@ namespace ESRI.ArcGIS.Geodatabase
         [XmlAttribute("alias")] public string AliasName { get; set; }
         [XmlAttribute("layeralias")] public string Alias { get; set; }
         [XmlAttribute("visible")] public bool Visible { get; set; }
+        [XmlAttribute("joined")] public bool Joined { get; set; }
     }
 }
 
@@ -214,7 +218,7 @@ namespace ESRI.ArcGIS.Carto
         public int FieldCount { get { return Fields.Count; } }
         public IField get_Field(int index) { return Fields[index]; }
         public IFieldInfo get_FieldInfo(int index) { return Fields[index]; }
-        public int FindField(string name) { return Fields.FindIndex(f => f.Name == name); }
+        public int FindField(string name) { return Fields.FindIndex(f => f.Name == name && !f.Joined); }
 
         IFields ITable.Fields { get { return this; } }
         string IDataset.Name { get { return DatasetName; } }

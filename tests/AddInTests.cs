@@ -176,6 +176,19 @@ namespace XRay_ArcMap.Tests
         }
 
         [Fact]
+        public void SyncAliasesSkipsAJoinedFieldAndResetsTheFieldsAfterIt()
+        {
+            string map = CopySample("Sample.mxd");
+            XDocument document = XDocument.Load(map);
+            document.Root.Element("FeatureLayer").Element("Field").AddAfterSelf(new XElement("Field", new XAttribute("name", "owners.ADDRESS"),
+                new XAttribute("alias", "Address"), new XAttribute("layeralias", "Mailing address"), new XAttribute("joined", "true")));
+            document.Save(map);
+            Assert.Equal(0, Run(map, "Esri_XRay_ArcMap_XRaySyncAliases", "Save"));
+
+            Assert.Equal(new[] { "OBJECTID", "Mailing address", "Owner Name", "Acres" }, Saved(map)[0].Fields.Select(f => f.Alias));
+        }
+
+        [Fact]
         public void HelpButtonIsCreatedAndFindsItsPdfNextToTheAddIn()
         {
             Assert.Equal(0, Run(CopySample("Sample.mxd"), "Esri_XRay_ArcMap_XRayHelp"));

@@ -183,9 +183,9 @@ namespace XRay_ArcMap.Serialization.Utilities
                         {
                             IFieldInfo3 oFlds3 = (IFieldInfo3)tbflds.get_FieldInfo(j);
                             // FindField returns -1 when the name is absent, for example a joined
-                            // field. get_Field(-1) then throws, the catch shows a message, and the
-                            // loop stops with a partial count.
+                            // field, which has no alias in the feature class and is skipped.
                             int i = xfields2.FindField(tbflds.get_Field(j).Name);
+                            if (i < 0) { continue; }
                             IField2 xfld = (IField2)xfields2.get_Field(i);
                             if (oFlds3.Alias != xfld.AliasName)
                             {
