@@ -122,6 +122,21 @@ namespace XRay_ArcMap.Tests
         }
 
         [Fact]
+        public void EditNamesWritesEveryRowOfAMapOfMoreThan256Layers()
+        {
+            string map = CopySample("Sample.mxd");
+            XDocument document = XDocument.Load(map);
+            XElement roads = document.Root.Elements("FeatureLayer").ElementAt(1);
+            roads.AddAfterSelf(Enumerable.Range(0, 300).Select(i => new XElement(roads)));
+            document.Save(map);
+            Assert.Equal(0, Run(map, "Esri_XRay_ArcMap_XRayEditNames"));
+
+            // Parcels, Roads and its 300 copies, then the table: rows 2 to 304.
+            XDocument workbook = XDocument.Load(Path.Combine(folder, "Sample_Properties.xlsx"));
+            Assert.Equal("owners", Cell(workbook, "A304").Value);
+        }
+
+        [Fact]
         public void ApplyNamesSetsTheEditedValuesOnTheMap()
         {
             string map = CopySample("Sample.mxd");

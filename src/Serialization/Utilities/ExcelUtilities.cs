@@ -116,8 +116,7 @@ namespace XRay_ArcMap.Serialization.Utilities
                 theseCells = sheet.get_Range("A1", "B1");
                 theseCells.EntireColumn.ColumnWidth = 30;
 
-                // There is a fixed limit of 256 rows. A 257th Layer element causes an index
-                // exception, and nothing gets written to the sheet.
+                // Starts with 256 rows and doubles them whenever another Layer element needs more.
                 string[,] vals = new string[256, 6];
                 int i = 0;
                 reader.ReadToFollowing("Layer");
@@ -126,6 +125,7 @@ namespace XRay_ArcMap.Serialization.Utilities
                 // loop.
                 while (reader.Name != "")
                 {
+                    if (i == vals.GetLength(0)) { string[,] more = new string[2 * i, 6]; Array.Copy(vals, more, vals.Length); vals = more; }
                     reader.MoveToAttribute("layername");
                     string s = reader.ReadContentAsString();
                     vals[i, 0] = s;
@@ -147,9 +147,8 @@ namespace XRay_ArcMap.Serialization.Utilities
 
                 if (i > 0)
                 {
-                    // Moves past the header row. For example, 3 layers fill A2:F4. The full
-                    // 256-row array is assigned to that range, and Excel keeps only the part that
-                    // fits.
+                    // Moves past the header row. For example, 3 layers fill A2:F4. The whole
+                    // array is assigned to that range, and Excel keeps only the part that fits.
                     i++;
                     string xRng1 = "A2";
                     string xRng2 = "F" + i.ToString();
