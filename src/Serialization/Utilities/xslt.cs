@@ -108,7 +108,7 @@ namespace XRay_ArcMap.Serialization.Utilities
             if (rslt == true)
             {
                 rslt = xslt.openDoc(htmlName);
-                MapUtilities.setMessage(htmlName + " opened");
+                MapUtilities.setMessage(htmlName + (rslt ? " opened" : " failed to open"));
             }
             else { MapUtilities.setMessage(htmlName + " failed to open"); }
             MapUtilities.endWait();
@@ -136,7 +136,7 @@ namespace XRay_ArcMap.Serialization.Utilities
             if (rslt == true)
             {
                 rslt = xslt.openDoc(htmlName);
-                MapUtilities.setMessage(htmlName + " opened");
+                MapUtilities.setMessage(htmlName + (rslt ? " opened" : " failed to open"));
             }
             else { MapUtilities.setMessage(htmlName + " failed to open"); }
             MapUtilities.endWait();
