@@ -245,10 +245,9 @@ namespace XRay_ArcMap.Serialization.Utilities
 
                     if (s1 != s2 || s3 != s4 || s5 != s6)
                     {
-                        // rslt reflects only the last change that was attempted. An earlier
-                        // failure can be hidden by a later success.
-                        rslt = MapUtilities.changeLayerValues(i - 1, s1, s2, s3, s4, s5, s6);
-                        if (rslt) { changeCount++; }
+                        // rslt stays false once any change has failed.
+                        if (MapUtilities.changeLayerValues(i - 1, s1, s2, s3, s4, s5, s6)) { changeCount++; }
+                        else { rslt = false; }
                     }
                     i++;
                 }
