@@ -69,7 +69,7 @@ namespace XRay_ArcMap
             bool rslt = MapUtilities.SerializeMap(mxd2Name);
             if (rslt == true)
             {
-                string htmlName = fi.FullName.Replace(".xml", "Differences.htm");
+                string htmlName = Path.ChangeExtension(fi.FullName, null) + "Differences.htm";
                 rslt = xslt.analyzeDifferences(Path.ChangeExtension(fi.Name, ".mxd"), fi.FullName, Path.GetFileName(mxd2Name),
                     MapUtilities.getXmlPath(), "ArcMapDifferencesHtmlWriter.xsl", htmlName);
             }
@@ -105,9 +105,8 @@ namespace XRay_ArcMap
                 rslt = MapUtilities.SerializeMap(null);
                 xmlName = MapUtilities.getXmlPath();
                 FileInfo fi = new FileInfo(xmlName);
-                // Replace acts on every ".xml" in the full path, not only on the extension. For
-                // example, C:\m.xml\a.xml becomes C:\m_Properties.xlsx\a_Properties.xlsx.
-                excelName = fi.FullName.Replace(".xml", "_Properties.xlsx");
+                // Only the extension is replaced: C:\m.xml\a.xml becomes C:\m.xml\a_Properties.xlsx.
+                excelName = Path.ChangeExtension(fi.FullName, null) + "_Properties.xlsx";
             }
             return rslt;
         }
@@ -145,7 +144,7 @@ namespace XRay_ArcMap
                 string xsltName = "ArcMapComboHtmlWriter.xsl";
                 FileInfo fi = new FileInfo(MapUtilities.getXmlPath());
                 // For example, map.xml becomes mapLayerPropertiesFull.htm in the same folder.
-                string htmlName = fi.FullName.Replace(".xml", "LayerPropertiesFull.htm");
+                string htmlName = Path.ChangeExtension(fi.FullName, null) + "LayerPropertiesFull.htm";
                 xslt.openHtmlDocument(fi.FullName, xsltName, htmlName);
             }
         }
@@ -233,7 +232,7 @@ namespace XRay_ArcMap
             {
                 string xsltName = "ArcMapHtmlWriter.xsl";
                 FileInfo fi = new FileInfo(MapUtilities.getXmlPath());
-                string htmlName = fi.FullName.Replace(".xml", "LayerProperties.htm");
+                string htmlName = Path.ChangeExtension(fi.FullName, null) + "LayerProperties.htm";
                 xslt.openHtmlDocument(fi.FullName, xsltName, htmlName);
             }
         }
@@ -258,7 +257,7 @@ namespace XRay_ArcMap
             {
                 string xsltName = "ArcMapSourceListHtmlWriter.xsl";
                 FileInfo fi = new FileInfo(MapUtilities.getXmlPath());
-                string htmlName = fi.FullName.Replace(".xml", "LayerSources.htm");
+                string htmlName = Path.ChangeExtension(fi.FullName, null) + "LayerSources.htm";
                 xslt.openHtmlDocument(fi.FullName, xsltName, htmlName);
             }
         }
@@ -283,7 +282,7 @@ namespace XRay_ArcMap
             {
                 string xsltName = "ArcMapLabelsHtmlWriter.xsl";
                 FileInfo fi = new FileInfo(MapUtilities.getXmlPath());
-                string htmlName = fi.FullName.Replace(".xml", "AnnotationProperties.htm");
+                string htmlName = Path.ChangeExtension(fi.FullName, null) + "AnnotationProperties.htm";
                 xslt.openHtmlDocument(fi.FullName, xsltName, htmlName);
             }
         }
