@@ -46,11 +46,11 @@ namespace XRay_ArcMap.Serialization.Utilities
                             // Field info and field are both read at index i, so the alias and
                             // visibility come from the layer, while the name and type come from
                             // the field itself.
-                            IFieldInfo xFieldInfo = (IFieldInfo)xlayerFields.get_FieldInfo(i);
+                            IFieldInfo xFieldInfo = xlayerFields.get_FieldInfo(i);
                             IField2 xFld = (IField2)xlayerFields.get_Field(i);
 
-                            xFieldClass.Name = (string)xFld.Name;
-                            xFieldClass.AliasName = (string)xFieldInfo.Alias;
+                            xFieldClass.Name = xFld.Name;
+                            xFieldClass.AliasName = xFieldInfo.Alias;
                             xFieldClass.Type = xFld.Type.ToString();
                             // Strips the enum prefix, so "esriFieldTypeString" becomes "String".
                             if (xFieldClass.Type.StartsWith("esriFieldType")) { xFieldClass.Type = xFieldClass.Type.Replace("esriFieldType", ""); }
@@ -83,7 +83,7 @@ namespace XRay_ArcMap.Serialization.Utilities
                 if (table.Fields.FieldCount == 0) { xlayerfields = null; }
                 else if (table.Fields.FieldCount > 0)
                 {
-                    xlayerfields.Classes = new XRFieldClass[(int)table.Fields.FieldCount];
+                    xlayerfields.Classes = new XRFieldClass[table.Fields.FieldCount];
 
                     //first we have to obtain the fieldinfo from the map
                     ITableFields tFields = null;
@@ -117,8 +117,8 @@ namespace XRay_ArcMap.Serialization.Utilities
                         XRFieldClass xFieldClass = new XRFieldClass();
                         IField2 xfield = (IField2)table.Fields.get_Field(i);
 
-                        xFieldClass.Name = (string)xfield.Name;
-                        xFieldClass.AliasName = (string)xfield.AliasName;
+                        xFieldClass.Name = xfield.Name;
+                        xFieldClass.AliasName = xfield.AliasName;
                         xFieldClass.Type = xfield.Type.ToString();
                         if (xFieldClass.Type.StartsWith("esriFieldType")) { xFieldClass.Type = xFieldClass.Type.Replace("esriFieldType", ""); }
 
@@ -128,7 +128,7 @@ namespace XRay_ArcMap.Serialization.Utilities
                         {
                             // This relies on the standalone table's field order being the same as
                             // table.Fields, because both use index i.
-                            IFieldInfo xFieldInfo = (IFieldInfo)tFields.get_FieldInfo(i);
+                            IFieldInfo xFieldInfo = tFields.get_FieldInfo(i);
                             xFieldClass.Visible = xFieldInfo.Visible.ToString();
                         }
                         xlayerfields.Classes[i] = xFieldClass;
