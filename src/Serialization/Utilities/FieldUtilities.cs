@@ -14,40 +14,40 @@ namespace XRay_ArcMap.Serialization.Utilities
         /// </summary>
         public static XRField getLayerFields(ILayer layer)
         {
-            XRField xlayerfields = null;
+            XRField xFields = null;
 
             try
             {
                 if (layer is ILayerFields)
                 {
-                    ILayerFields xlayerFields = (ILayerFields)layer;
+                    ILayerFields layerFields = (ILayerFields)layer;
 
-                    xlayerfields = new XRField();
+                    xFields = new XRField();
                     // A failure reading FieldCount is treated as zero fields, so the method
                     // returns null instead of throwing.
                     try
                     {
-                        xlayerfields.FieldCount = xlayerFields.FieldCount;
+                        xFields.FieldCount = layerFields.FieldCount;
                     }
                     catch (Exception e)
                     {
-                        xlayerfields.FieldCount = 0;
+                        xFields.FieldCount = 0;
                         string msg = e.Message; //do nothing
                     }
 
-                    if (xlayerfields.FieldCount == 0) { xlayerfields = null; }
-                    else if (xlayerfields.FieldCount > 0)
+                    if (xFields.FieldCount == 0) { xFields = null; }
+                    else if (xFields.FieldCount > 0)
                     {
-                        xlayerfields.Classes = new XRFieldClass[xlayerFields.FieldCount];
-                        for (int i = 0; i < xlayerFields.FieldCount; i++)
+                        xFields.Classes = new XRFieldClass[layerFields.FieldCount];
+                        for (int i = 0; i < layerFields.FieldCount; i++)
                         {
                             XRFieldClass xFieldClass = new XRFieldClass();
 
                             // Field info and field are both read at index i, so the alias and
                             // visibility come from the layer, while the name and type come from
                             // the field itself.
-                            IFieldInfo xFieldInfo = xlayerFields.get_FieldInfo(i);
-                            IField2 xFld = (IField2)xlayerFields.get_Field(i);
+                            IFieldInfo xFieldInfo = layerFields.get_FieldInfo(i);
+                            IField2 xFld = (IField2)layerFields.get_Field(i);
 
                             xFieldClass.Name = xFld.Name;
                             xFieldClass.AliasName = xFieldInfo.Alias;
@@ -56,7 +56,7 @@ namespace XRay_ArcMap.Serialization.Utilities
                             if (xFieldClass.Type.StartsWith("esriFieldType")) { xFieldClass.Type = xFieldClass.Type.Replace("esriFieldType", ""); }
                             xFieldClass.Visible = xFieldInfo.Visible.ToString();
 
-                            xlayerfields.Classes[i] = xFieldClass;
+                            xFields.Classes[i] = xFieldClass;
                         }
                     }
                 }
@@ -64,9 +64,9 @@ namespace XRay_ArcMap.Serialization.Utilities
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                xlayerfields = null;
+                xFields = null;
             }
-            return xlayerfields;
+            return xFields;
         }
 
         /// <summary>
@@ -77,13 +77,13 @@ namespace XRay_ArcMap.Serialization.Utilities
         {
             try
             {
-                XRField xlayerfields = new XRField();
-                xlayerfields.FieldCount = table.Fields.FieldCount;
+                XRField xFields = new XRField();
+                xFields.FieldCount = table.Fields.FieldCount;
 
-                if (table.Fields.FieldCount == 0) { xlayerfields = null; }
+                if (table.Fields.FieldCount == 0) { xFields = null; }
                 else if (table.Fields.FieldCount > 0)
                 {
-                    xlayerfields.Classes = new XRFieldClass[table.Fields.FieldCount];
+                    xFields.Classes = new XRFieldClass[table.Fields.FieldCount];
 
                     //first we have to obtain the fieldinfo from the map
                     ITableFields tFields = null;
@@ -131,10 +131,10 @@ namespace XRay_ArcMap.Serialization.Utilities
                             IFieldInfo xFieldInfo = tFields.get_FieldInfo(i);
                             xFieldClass.Visible = xFieldInfo.Visible.ToString();
                         }
-                        xlayerfields.Classes[i] = xFieldClass;
+                        xFields.Classes[i] = xFieldClass;
                     }
                 }
-                return xlayerfields;
+                return xFields;
             }
             catch (Exception e)
             {
