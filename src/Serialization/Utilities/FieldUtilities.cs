@@ -181,15 +181,15 @@ namespace XRay_ArcMap.Serialization.Utilities
                     {
                         for (int j = 0; j < numFlds; j++)
                         {
-                            IFieldInfo3 oFlds3 = (IFieldInfo3)tbflds.get_FieldInfo(j);
+                            IFieldInfo3 xFieldInfo = (IFieldInfo3)tbflds.get_FieldInfo(j);
                             // FindField returns -1 when the name is absent, for example a joined
                             // field, which has no alias in the feature class and is skipped.
                             int i = xfields2.FindField(tbflds.get_Field(j).Name);
                             if (i < 0) { continue; }
                             IField2 xfld = (IField2)xfields2.get_Field(i);
-                            if (oFlds3.Alias != xfld.AliasName)
+                            if (xFieldInfo.Alias != xfld.AliasName)
                             {
-                                oFlds3.Alias = xfld.AliasName;
+                                xFieldInfo.Alias = xfld.AliasName;
                                 changeCount++;
                             }
                         }
@@ -237,10 +237,10 @@ namespace XRay_ArcMap.Serialization.Utilities
                         for (int j = 0; j < numFlds; j++)
                         {
                             IField2 xfld = (IField2)tblFlds.get_Field(j);
-                            IFieldInfo3 oFlds3 = (IFieldInfo3)tblFlds.get_FieldInfo(j);
-                            if (oFlds3.Alias != xfld.AliasName)
+                            IFieldInfo3 xFieldInfo = (IFieldInfo3)tblFlds.get_FieldInfo(j);
+                            if (xFieldInfo.Alias != xfld.AliasName)
                             {
-                                oFlds3.Alias = xfld.AliasName;
+                                xFieldInfo.Alias = xfld.AliasName;
                                 changeCount++;
                             }
                         }
