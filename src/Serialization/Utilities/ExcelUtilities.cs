@@ -309,9 +309,9 @@ namespace XRay_ArcMap.Serialization.Utilities
                         break;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string s = ex.Message; //do nothing
+                    //do nothing
                 }
             }
         }

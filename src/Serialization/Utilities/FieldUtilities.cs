@@ -29,10 +29,9 @@ namespace XRay_ArcMap.Serialization.Utilities
                     {
                         xFields.FieldCount = layerFields.FieldCount;
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
                         xFields.FieldCount = 0;
-                        string msg = e.Message; //do nothing
                     }
 
                     if (xFields.FieldCount == 0) { xFields = null; }
@@ -170,9 +169,8 @@ namespace XRay_ArcMap.Serialization.Utilities
                 {
                     int numFlds;
                     try { numFlds = tbflds.FieldCount; }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        string msg = e.Message; //do nothing
                         numFlds = 0;
                     }
 
@@ -225,9 +223,8 @@ namespace XRay_ArcMap.Serialization.Utilities
                         tblFlds = (ITableFields)table;
                         numFlds = tblFlds.FieldCount;
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        string msg = e.Message; //do nothing
                         numFlds = 0;
                     }
 
