@@ -35,17 +35,17 @@ namespace XRay_ArcMap.Serialization.Utilities
 
                 writer = XmlWriter.Create(outputPath, wSettings);
 
-                XslCompiledTransform xslt = new XslCompiledTransform();
+                XslCompiledTransform transform = new XslCompiledTransform();
 
-                xslt.Load(xsltPath, settings, new XmlUrlResolver());
+                transform.Load(xsltPath, settings, new XmlUrlResolver());
 
                 if (argList == null)
                 {
-                    xslt.Transform(reader, writer);
+                    transform.Transform(reader, writer);
                 }
                 else
                 {
-                    xslt.Transform(reader, argList, writer);
+                    transform.Transform(reader, argList, writer);
                 }
                 reader.Close();
                 writer.Close();
