@@ -219,34 +219,34 @@ namespace XRay_ArcMap.Serialization.Utilities
             bool rslt = true;
             int i = 2;
             int changeCount = 0;
-            string s1 = "atest";
-            while (s1 != "")
+            string currentName = "atest";
+            while (currentName != "")
             {
-                string aCell = "A" + i.ToString();
-                string bCell = "B" + i.ToString();
-                Excel.Range theseCells = sheet.get_Range(aCell, aCell);
-                s1 = theseCells.Text.ToString();
-                if (s1 != "")
+                string currentCell = "A" + i.ToString();
+                string newCell = "B" + i.ToString();
+                Excel.Range theseCells = sheet.get_Range(currentCell, currentCell);
+                currentName = theseCells.Text.ToString();
+                if (currentName != "")
                 {
-                    theseCells = sheet.get_Range(bCell, bCell);
-                    string s2 = theseCells.Text.ToString();
-                    aCell = "C" + i.ToString();
-                    bCell = "D" + i.ToString();
-                    theseCells = sheet.get_Range(aCell, aCell);
-                    string s3 = theseCells.Text.ToString();
-                    theseCells = sheet.get_Range(bCell, bCell);
-                    string s4 = theseCells.Text.ToString();
-                    aCell = "E" + i.ToString();
-                    bCell = "F" + i.ToString();
-                    theseCells = sheet.get_Range(aCell, aCell);
-                    string s5 = theseCells.Text.ToString();
-                    theseCells = sheet.get_Range(bCell, bCell);
-                    string s6 = theseCells.Text.ToString();
+                    theseCells = sheet.get_Range(newCell, newCell);
+                    string newName = theseCells.Text.ToString();
+                    currentCell = "C" + i.ToString();
+                    newCell = "D" + i.ToString();
+                    theseCells = sheet.get_Range(currentCell, currentCell);
+                    string currentCredits = theseCells.Text.ToString();
+                    theseCells = sheet.get_Range(newCell, newCell);
+                    string newCredits = theseCells.Text.ToString();
+                    currentCell = "E" + i.ToString();
+                    newCell = "F" + i.ToString();
+                    theseCells = sheet.get_Range(currentCell, currentCell);
+                    string currentDescription = theseCells.Text.ToString();
+                    theseCells = sheet.get_Range(newCell, newCell);
+                    string newDescription = theseCells.Text.ToString();
 
-                    if (s1 != s2 || s3 != s4 || s5 != s6)
+                    if (currentName != newName || currentCredits != newCredits || currentDescription != newDescription)
                     {
                         // rslt stays false once any change has failed.
-                        if (MapUtilities.changeLayerValues(i - 1, s1, s2, s3, s4, s5, s6)) { changeCount++; }
+                        if (MapUtilities.changeLayerValues(i - 1, currentName, newName, currentCredits, newCredits, currentDescription, newDescription)) { changeCount++; }
                         else { rslt = false; }
                     }
                     i++;
