@@ -98,8 +98,7 @@ namespace XRay_ArcMap
         /// </summary>
         public static bool InitializeVars()
         {
-            bool rslt = false;
-            rslt = MapUtilities.InitializeVars();
+            bool rslt = MapUtilities.InitializeVars();
             if (rslt == true)
             {
                 rslt = MapUtilities.SerializeMap(null);
